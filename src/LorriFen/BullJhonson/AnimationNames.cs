@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GAFMedia;
 using GAF.Core;
-using GAF.Animation;
 
 namespace LorriFen.BullJhonson
 {

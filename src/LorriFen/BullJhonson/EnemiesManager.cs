@@ -1,13 +1,11 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LorriFen.BullJhonson.WindowsHandler;
 using LorriFen.BullJhonson.XMLReader;
 
 namespace LorriFen.BullJhonson
 {
     // NOTA: EN ESTE SCRIPT SE ENCUENTRA LOS ENEMIES POOLS PARA LA REUTILIZACION DE ENEMIGOS. ESTE SCRIPT MANEJA
     // ESA POOL.
-    public delegate void enemyDeathHandler(EnemySensor sensor);
     public class EnemiesManager : MonoBehaviour
     {
         // El orden de estas posiciones corresponde con el orden de las posiciones en el CameraDirector

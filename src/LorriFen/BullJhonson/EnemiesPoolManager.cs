@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LorriFen.BullJhonson.WindowsHandler;
 using LorriFen.BullJhonson.XMLReader;
 
 namespace LorriFen.BullJhonson

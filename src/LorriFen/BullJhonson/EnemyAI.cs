@@ -2,12 +2,6 @@ using System;
 using UnityEngine;
 
 namespace LorriFen.BullJhonson{
-public enum EnemyDeathType{
-  HEADLESS_0,
-  FLOATER_0,
-  HEADLESS_1
-}
-
 //AQUI SE DECIDE QUE SE HACE KO_
 
 public class EnemyAI: MonoBehaviour{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorriFen.BullJhonson.WindowsHandler;
 
 namespace LorriFen.BullJhonson
 {

@@ -114,8 +114,8 @@ public class EnemyEntity : MonoBehaviour{
     _enemyData.currentLive -= damage;
 
     if(_enemyData.currentLive <= 0){
-      // Range with int arguments excludes the max, so only HEADLESS_0 or FLOATER_0 are picked,
-      // never HEADLESS_1.
+      // Range with int arguments excludes the max, so only ROLLING_1 or HEADLESS_1 are picked,
+      // never a fatality.
       kill((EnemyDeathType)UnityEngine.Random.Range(0, 2));
     }
   }
@@ -128,7 +128,7 @@ public class EnemyEntity : MonoBehaviour{
     // Stops sensor, states machine, AI and movement before handing off to the manager.
     this.finalize();
 
-    if(deathType == EnemyDeathType.HEADLESS_0 || deathType == EnemyDeathType.HEADLESS_1){
+    if(deathType == EnemyDeathType.ROLLING_1 || deathType == EnemyDeathType.HEADLESS_1){
       _enemiesManager.setEnemyDeath(this, deathType, this.transform.position);
     }
     _enemiesManager.setEnemyInactive(this);

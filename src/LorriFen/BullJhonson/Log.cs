@@ -20,6 +20,10 @@ namespace LorriFen.BullJhonson
         {
         }
 
+        public static void Armando(String msg)
+        {
+        }
+
 
     }
 

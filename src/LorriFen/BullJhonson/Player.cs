@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using GAFInternal.Core;
-using AssemblyCSharp;
 
 namespace LorriFen.BullJhonson
 {

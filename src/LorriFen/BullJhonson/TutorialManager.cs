@@ -114,7 +114,7 @@ namespace LorriFen.BullJhonson
         		return;    
 
         	//Bloquear el input al personaje si el tutorial cae al principio de alguna escena jugable
-        	if (sceneType == Level.SceneType.PLAYABLE)
+        	if (sceneType != Level.SceneType.CINEMATIC)
         		_player.GetComponent<Player>().enableInputs(false);        	
 
             _sceneIndex = sceneIndex;                    
