@@ -15,7 +15,7 @@ public static partial class Scenes
 		Scene.RegisterScene(SceneName.LAUNCH_SCREEN, LaunchScreen);
 		Scene.RegisterScene(SceneName.INTRO, () => new GameObject("Intro").AddComponent<Intro>().movie = new MovieTexture("intro", 3));
 		Scene.RegisterScene(SceneName.FINAL, () => new GameObject("Final").AddComponent<FinalVideo>().movie = new MovieTexture("final", 3));
-		Scene.RegisterScene(SceneName.LEVEL_0, () => { });
+		RegisterLevel();
 		Scene.RegisterScene("Main", () => new GameObject("DemoButton").AddComponent<GAFSceneController>());
 		Scene.RegisterScene(Demo, DemoScene);
 	}

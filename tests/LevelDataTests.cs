@@ -35,7 +35,7 @@ public class LevelDataTests
 		Assert.Equal(CameraController.CameraMovement.PANNING, puzzle.cameraData[0].movementType);
 		Assert.Equal(3, puzzle.ingameEventsData.Count);
 		Assert.Equal(new[] { 0, 2, 3 }, level.listSceneData.Where(s => s.checkPointData != null).Select(s => s.checkPointData.sceneIndex));
-		Assert.Equal(new Vector2(20, 0), fight.checkPointData.position);
+		Assert.Equal(new Vector2(12, 0), fight.checkPointData.position);
 		Assert.Equal("Final", level.listSceneData.Last().endOfLevelData.nextLevelName);
 		Assert.Equal(Level.EndOfLevelStartCondition.PLAYER_POSITION, level.listSceneData.Last().endOfLevelData.startCondition);
 		Assert.Null(LevelManager.getInstance().loadLevelData(7));

@@ -85,7 +85,7 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		public static Vector2 gravity = new Vector2(0, -9.81f);
-		static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
+		static HashSet<(Collider2D, Collider2D, bool)> contacts = new HashSet<(Collider2D, Collider2D, bool)>();
 
 		internal static void Clear() { contacts.Clear(); }
 
@@ -103,7 +103,7 @@ namespace UnityEngine
 			}
 			Collider2D[] colliders = Scene.objects.Where(g => g.activeInHierarchy)
 				.SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToArray();
-			var now = new HashSet<(Collider2D, Collider2D)>();
+			var now = new HashSet<(Collider2D, Collider2D, bool)>();
 			for (int i = 0; i < colliders.Length; i++)
 				for (int j = i + 1; j < colliders.Length; j++)
 				{
@@ -114,7 +114,7 @@ namespace UnityEngine
 					b.WorldBox(out Vector2 bmin, out Vector2 bmax);
 					float dx = Math.Min(amax.x, bmax.x) - Math.Max(amin.x, bmin.x), dy = Math.Min(amax.y, bmax.y) - Math.Max(amin.y, bmin.y);
 					if (dx < -1e-4f || dy < -1e-4f) continue;
-					now.Add((a, b));
+					now.Add((a, b, a.isTrigger || b.isTrigger));
 					if (!a.isTrigger && !b.isTrigger) Separate(ba, bb, dx, dy, (amin + amax) / 2 - (bmin + bmax) / 2);
 				}
 			foreach (var pair in now.Where(p => !contacts.Contains(p)).ToArray()) Send(pair, "Enter");
@@ -141,10 +141,10 @@ namespace UnityEngine
 			if (push.y != 0 && body.velocity.y * push.y < 0) body.velocity.y = 0;
 		}
 
-		static void Send((Collider2D, Collider2D) pair, string phase)
+		static void Send((Collider2D, Collider2D, bool) pair, string phase)
 		{
 			Collider2D a = pair.Item1, b = pair.Item2;
-			bool trigger = a.isTrigger || b.isTrigger;
+			bool trigger = pair.Item3;
 			string message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
 			Deliver(a, b, message, trigger);
 			Deliver(b, a, message, trigger);

@@ -145,7 +145,7 @@ namespace UnityEngine
 		static void Run(Action call)
 		{
 			try { call(); }
-			catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
+			catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace.Split('\n')[0]); }
 		}
 
 		/// <summary>One frame: physics, Start and Update, due Invoke calls, coroutines, LateUpdate, end of frame.</summary>
@@ -207,7 +207,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
 		{
-			var g = new GameObject(source.name + (parent == null ? "(Clone)" : "")) { tag = source.tag, layer = source.layer };
+			var g = new GameObject(source.name + (parent == null ? "(Clone)" : ""), source.transform.GetType()) { tag = source.tag, layer = source.layer };
 			g.SetActive(source.activeSelf);
 			map[source] = g;
 			map[source.transform] = g.transform;
