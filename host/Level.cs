@@ -9,6 +9,16 @@ using UnityEngine;
 public static partial class Scenes
 {
 	const GAFWrapMode Once = GAFWrapMode.Once, Loop = GAFWrapMode.Loop;
+	// The collision matrix: corpses meet only the ground, enemies pass each other, and the camera
+	// bounds hold back the player alone.
+	const int PlayerLayer = 8, DeathLayer = 9, EnemyLayer = 10, BoundsLayer = 15;
+
+	static GameObject OnLayer(GameObject root, int layer)
+	{
+		foreach (Transform child in root.transform) OnLayer(child.gameObject, layer);
+		root.layer = layer;
+		return root;
+	}
 
 	static readonly string[] PlayerClips =
 	{
@@ -72,6 +82,9 @@ public static partial class Scenes
 	static void RegisterLevel()
 	{
 		Scene.RegisterScene(SceneName.LEVEL_0, Level0);
+		foreach (int layer in new[] { PlayerLayer, DeathLayer, EnemyLayer }) Physics2D.IgnoreLayerCollision(DeathLayer, layer);
+		Physics2D.IgnoreLayerCollision(EnemyLayer, EnemyLayer);
+		foreach (int layer in new[] { 0, DeathLayer, EnemyLayer }) Physics2D.IgnoreLayerCollision(layer, BoundsLayer);
 		Scene.RegisterAsset("Prefabs/Camera/fade_screen", () =>
 		{
 			var fade = new GameObject("fade_screen");
@@ -135,7 +148,7 @@ public static partial class Scenes
 		enemy.AddComponent<EnemyMovementController>();
 		enemy.AddComponent<EnemyAnimationController>();
 		enemy.AddComponent<EnemySoundController>();
-		return enemy;
+		return OnLayer(enemy, EnemyLayer);
 	}
 
 	static GameObject EnemyDeaths(int type)
@@ -153,7 +166,7 @@ public static partial class Scenes
 			g.SetActive(false);
 		}
 		death.AddComponent<EnemyDeathController>();
-		return death;
+		return OnLayer(death, DeathLayer);
 	}
 
 	static void Level0()
@@ -197,12 +210,12 @@ public static partial class Scenes
 			Make("Enemy" + n + "_Death Container", pool.transform);
 		}
 
-		// The puzzle: boxes that fall at x 47-49, the pillar, the pulley that drops the plane on
+		// The puzzle: boxes that fall at x 38-40, the pillar, the pulley that drops the plane on
 		// the explosion that opens the door, and the wall the player breaks through.
 		var boxes = Make("Boxes", null, 0, 0);
 		for (int i = 0; i < 3; i++)
 		{
-			var box = Make("Box" + i, boxes.transform, 47 + i, 8);
+			var box = Make("Box" + i, boxes.transform, 38 + i, 8);
 			Body(box, true);
 			Box(box, 0.8f, 0.8f);
 			box.AddComponent<AnimationManager>();
@@ -277,10 +290,11 @@ public static partial class Scenes
 		enemyDetector.AddComponent<EnemyDetector>();
 		var wallDetector = Make("WallDetector", bull.transform);
 		var edge = wallDetector.AddComponent<EdgeCollider2D>();
-		edge.points = new[] { new Vector2(0.8f, 0.5f), new Vector2(0.8f, 1.8f) };
+		edge.points = new[] { new Vector2(1.1f, 0.5f), new Vector2(1.1f, 1.8f) };
 		player.wallDetector = edge;
 		wallDetector.AddComponent<WallDetector>();
 		Box(Make("raycast_object", bull.transform), 0.5f, 1, 0.5f, 1, true);
 		player.targetPoint = Make("target_point", bull.transform, 1, 1.5f).transform;
+		OnLayer(bull, PlayerLayer);
 	}
 }

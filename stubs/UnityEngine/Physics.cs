@@ -87,7 +87,13 @@ namespace UnityEngine
 		public static Vector2 gravity = new Vector2(0, -9.81f);
 		static HashSet<(Collider2D, Collider2D, bool)> contacts = new HashSet<(Collider2D, Collider2D, bool)>();
 
+		static readonly bool[,] ignored = new bool[32, 32];
+
 		internal static void Clear() { contacts.Clear(); }
+		internal static void ClearLayers() { Array.Clear(ignored, 0, ignored.Length); }
+
+		/// <summary>The collision matrix of the project's settings: colliders on these two layers never meet.</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { ignored[layer1, layer2] = ignored[layer2, layer1] = ignore; }
 
 		static bool Live(Component c) { return !c.destroyed && !c.gameObject.destroyed && c.gameObject.activeInHierarchy; }
 
@@ -109,13 +115,13 @@ namespace UnityEngine
 				{
 					Collider2D a = colliders[i], b = colliders[j];
 					Rigidbody2D ba = a.attachedRigidbody, bb = b.attachedRigidbody;
-					if (ba == null && bb == null || ba == bb) continue;
+					if (ba == null && bb == null || ba == bb || ignored[a.gameObject.layer, b.gameObject.layer]) continue;
 					a.WorldBox(out Vector2 amin, out Vector2 amax);
 					b.WorldBox(out Vector2 bmin, out Vector2 bmax);
 					float dx = Math.Min(amax.x, bmax.x) - Math.Max(amin.x, bmin.x), dy = Math.Min(amax.y, bmax.y) - Math.Max(amin.y, bmin.y);
 					if (dx < -1e-4f || dy < -1e-4f) continue;
 					now.Add((a, b, a.isTrigger || b.isTrigger));
-					if (!a.isTrigger && !b.isTrigger) Separate(ba, bb, dx, dy, (amin + amax) / 2 - (bmin + bmax) / 2);
+					if (!a.isTrigger && !b.isTrigger) Separate(ba, bb, dx, dy, (amin + amax) / 2 - (bmin + bmax) / 2, Friction(a) * Friction(b));
 				}
 			foreach (var pair in now.Where(p => !contacts.Contains(p)).ToArray()) Send(pair, "Enter");
 			foreach (var pair in contacts.Where(p => !now.Contains(p)).ToArray())
@@ -123,20 +129,28 @@ namespace UnityEngine
 			contacts = now;
 		}
 
-		/// <summary>Pushes the moving body out along the shallower axis and stops it on that axis.</summary>
-		static void Separate(Rigidbody2D ba, Rigidbody2D bb, float dx, float dy, Vector2 aFromB)
+		static float Friction(Collider2D c) { return c.sharedMaterial == null ? 0.4f : c.sharedMaterial.friction; }
+
+		/// <summary>Pushes the moving body out along the shallower axis and stops it on that axis;
+		/// a body resting on top slows down sideways by the friction of the two surfaces.</summary>
+		static void Separate(Rigidbody2D ba, Rigidbody2D bb, float dx, float dy, Vector2 aFromB, float friction)
 		{
 			bool moveA = ba != null && !ba.isKinematic, moveB = bb != null && !bb.isKinematic;
 			if (!moveA && !moveB || dx <= 0 || dy <= 0) return;
 			float share = moveA && moveB ? 0.5f : 1;
 			Vector2 push = dx < dy ? new Vector2(Mathf.Sign(aFromB.x) * dx, 0) : new Vector2(0, Mathf.Sign(aFromB.y) * dy);
-			if (moveA) Push(ba, push * share);
-			if (moveB) Push(bb, -push * share);
+			if (moveA) Push(ba, push * share, friction);
+			if (moveB) Push(bb, -push * share, friction);
 		}
 
-		static void Push(Rigidbody2D body, Vector2 push)
+		static void Push(Rigidbody2D body, Vector2 push, float friction)
 		{
 			body.transform.position += (Vector3)push;
+			if (push.y > 0)
+			{
+				float slowdown = (float)Math.Sqrt(friction) * Math.Abs(gravity.y) * body.gravityScale * Time.deltaTime;
+				body.velocity.x = Math.Abs(body.velocity.x) <= slowdown ? 0 : body.velocity.x - Math.Sign(body.velocity.x) * slowdown;
+			}
 			if (push.x != 0 && body.velocity.x * push.x < 0) body.velocity.x = 0;
 			if (push.y != 0 && body.velocity.y * push.y < 0) body.velocity.y = 0;
 		}

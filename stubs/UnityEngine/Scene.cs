@@ -44,6 +44,7 @@ namespace UnityEngine
 			Time.Reset(frameStep);
 			Input.Clear();
 			Physics2D.Clear();
+			Physics2D.ClearLayers();
 			Random.InitState(0);
 			Application.loadedLevelName = "";
 		}
