@@ -186,7 +186,7 @@ public static partial class Scenes
 		var controller = camera.AddComponent<CameraController>();
 		controller.globalLeftBound = -30;
 		controller.globalRightBound = 130;
-		controller.globalDownBound = -2;
+		controller.globalDownBound = -5;
 		controller.globalUpBound = 30;
 		camera.AddComponent<CameraDirector>();
 

@@ -38,11 +38,11 @@ public static class Program
 		Scene.Load(scene);
 	}
 
-	/// <summary>Runs the frames until the given game time, applying each input action on its frame.</summary>
+	/// <summary>Runs the frames from the present game time until the given one, applying each input action of that stretch on its frame.</summary>
 	public static void Run(List<InputAction> script, float seconds, string watch = null)
 	{
-		int next = 0, watched = 0;
-		var actions = script.OrderBy(a => a.time).ToList();
+		int next = 0, watched = (int)Time.time;
+		var actions = script.Where(a => a.time > Time.time - FrameStep / 2).OrderBy(a => a.time).ToList();
 		while (Time.time + FrameStep / 2 < seconds)
 		{
 			while (next < actions.Count && actions[next].time <= Time.time + FrameStep / 2) actions[next++].Apply();

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,9 +10,10 @@ using Xunit;
 /// <summary>Runs scenes through the host with input scripts and gives back what the run printed.</summary>
 public static class Play
 {
-	/// <summary>Starts the host on a scene and runs it to the given game time.</summary>
+	/// <summary>Starts the host on a scene, as a new start of the game on the keyboard, and runs it to the given game time.</summary>
 	public static string Run(string scene, string script, float seconds)
 	{
+		LorriFen.BullJhonson.GameController.Instance.isKeyBoard = true;
 		return Capture(() => { Program.Start(scene); Program.Run(InputAction.Parse(script.Split('\n')), seconds); });
 	}
 
@@ -18,6 +21,26 @@ public static class Play
 	public static string More(string script, float seconds)
 	{
 		return Capture(() => Program.Run(InputAction.Parse(script.Split('\n')), seconds));
+	}
+
+	/// <summary>An input script from tests/data.</summary>
+	public static string Data(string name) { return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", name)); }
+
+	/// <summary>The lines of a script up to a game time.</summary>
+	public static string Upto(string script, float time)
+	{
+		return string.Join("\n", InputAction.Parse(script.Split('\n')).Where(a => a.time <= time).Select(a => a.time + " " + string.Join(" ", a.words)));
+	}
+
+	/// <summary>A private field of the game's own state.</summary>
+	public static T Get<T>(object target, string field)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (f != null) return (T)f.GetValue(target);
+		}
+		throw new MissingFieldException(target.GetType().Name, field);
 	}
 
 	public static string Capture(Action run)

@@ -36,9 +36,10 @@ namespace UnityEngine
 			finally { buildingAsset = false; }
 		}
 
-		/// <summary>Clears every scene, asset and clock, as a new start of the engine.</summary>
+		/// <summary>Destroys the loaded scene and clears every scene, asset and clock, as a new start of the engine.</summary>
 		public static void Reset(float frameStep)
 		{
+			foreach (GameObject g in objects.ToArray()) Run(() => DestroyNow(g));
 			objects.Clear(); scenes.Clear(); assetMakers.Clear(); assets.Clear(); toDestroy.Clear();
 			pendingLoad = null; pendingAsync = null; frame = 0;
 			Time.Reset(frameStep);
