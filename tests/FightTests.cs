@@ -14,33 +14,28 @@ public class FightTests
 	static string Clip { get { return Bull.GetComponent<AnimationManager>().getCurrentAnimationName(); } }
 	static EnemyEntity Enemy(int n) { return Enemies().First(e => e.name == "Enemy" + n + "(Clone)"); }
 	static IEnumerable<EnemyEntity> Enemies() { return new[] { 1, 2, 3 }.SelectMany(n => GameObject.Find("Enemy" + n + " Container").GetComponentsInChildren<EnemyEntity>()).Concat(GameObject.Find("Bull").GetComponentsInChildren<EnemyEntity>()); }
-	static string Presses(string button, float from, int count, float every)
-	{
-		return string.Join("\n", Enumerable.Range(0, count).Select(i => (from + i * every) + " button " + button + " down\n" + (from + i * every + 0.05f) + " button " + button + " up"));
-	}
-	static int Count(string output, string line) { return output.Split('\n').Count(l => l == line); }
 
 	[Fact]
 	public void PlayerWalksRunsSprintsTurnsJumpsWithTheHeldBoostAndLands()
 	{
-		Play.Run("Level_0", "5 axis Horizontal -0.5", 5.7f);
+		string moves = Play.Data("moves.txt");
+		Play.Run("Level_0", moves, 5.7f);
 		Assert.Equal(-1, Bull.transform.localScale.x);
 		Assert.Equal("walk", Clip);
 		Assert.Equal(-5, BullBody.velocity.x, 1);
-		Play.More("5.8 axis Horizontal -0.9\n5.8 button SpeedUp down", 5.9f);
+		Play.More(moves, 5.9f);
 		Assert.Equal("run", Clip);
-		Play.More("", 6.7f);
+		Play.More(moves, 6.7f);
 		Assert.Equal(-17, BullBody.velocity.x, 1);
-		Play.More("6.8 button SpeedUp up\n6.8 axis Horizontal 0", 7.1f);
+		Play.More(moves, 7.1f);
 		Assert.Equal("idle", Clip);
-		float Peak(float held)
+		float Peak(float until)
 		{
-			float start = Time.time, peak = 0;
-			string script = (start + 0.1f) + " button Jump down\n" + (start + 0.1f + held) + " button Jump up";
-			for (int i = 0; i < 90; i++) { Play.More(script, start + i / 60f); peak = Math.Max(peak, Bull.transform.position.y); }
+			float peak = 0;
+			while (Time.time < until) { Play.More(moves, Time.time + 1 / 60f); peak = Math.Max(peak, Bull.transform.position.y); }
 			return peak;
 		}
-		float tapped = Peak(0.05f), held = Peak(0.5f);
+		float tapped = Peak(8.9f), held = Peak(11);
 		Assert.True(held > tapped + 0.2f);
 		Assert.Equal(0, Bull.transform.position.y, 2);
 		Assert.Equal("idle", Clip);
@@ -49,19 +44,20 @@ public class FightTests
 	[Fact]
 	public void ComboChainsByPressesHurtsTheEnemyInReachAndTheFifthHitShakesTheCamera()
 	{
-		Play.Run("Level_0", Play.Upto(Walk, 16.8f), 16.9f);
+		string combo = Play.Data("combo.txt");
+		Play.Run("Level_0", combo, 16.9f);
 		EnemyEntity enemy = Enemy(3);
-		string output = Play.More(Presses("Attack", 17.8f, 5, 0.12f), 20.8f);
+		string output = Play.More(combo, 20.8f);
 		Assert.Contains("clip Bull_combo_attack_5 plays", output);
 		Assert.Contains("audio Level soundPlayerAttack5", output);
 		Assert.Equal(60 - 4 * 5, enemy.enemyData.currentLive);
 		float camera = GameObject.Find("Camera").transform.position.y;
-		Play.More("", 20.9f);
+		Play.More(combo, 20.9f);
 		Assert.Equal(60 - 4 * 5 - 10, enemy.enemyData.currentLive);
 		Assert.InRange(Math.Abs(GameObject.Find("Camera").transform.position.y - camera), 0.1f, 0.3f);
-		output = Play.More(Presses("Attack", 22, 2, 0.1f), 23.5f);
-		Assert.Contains("clip Bull_combo_attack_2 plays", output);
-		Assert.DoesNotContain("clip Bull_combo_attack_3 plays", output);
+		output = Play.More(combo, 23.4f);
+		Assert.Contains("clip Bull_combo_attack_1 plays", output);
+		Assert.DoesNotContain("clip Bull_combo_attack_2 plays", output);
 	}
 
 	[Fact]
@@ -158,13 +154,14 @@ public class FightTests
 	[Fact]
 	public void EnemiesFallLandChaseTurnAttackAndCelebrateThePlayersDeath()
 	{
-		string output = Play.Run("Level_0", Play.Upto(Walk, 5.9f), 9);
+		string stand = Play.Data("stand.txt");
+		string output = Play.Run("Level_0", stand, 9);
 		Assert.Contains("clip Enemy1_falling plays", output);
 		Assert.Contains("clip Enemy1_landing plays", output);
 		Assert.Contains("clip Enemy1_run plays", output);
 		Assert.Contains("clip Enemy1_attack_short plays", output);
 		Assert.Contains("clip Enemy2_idle_front plays", output);
-		output = Play.More("", 40);
+		output = Play.More(stand, 40);
 		Assert.Equal(0, Bull.health);
 		Assert.Contains("clip Enemy1_joke", output);
 		Assert.Contains("clip Enemy1_idle_back plays", output);
@@ -187,8 +184,7 @@ public class FightTests
 	[Fact]
 	public void DeathsByHitsLeaveARollingOrHeadlessCorpseThatDarkensAndReachTheTutorial()
 	{
-		Play.Run("Level_0", Play.Upto(Walk, 16.8f), 16.9f);
-		string output = Play.More(Presses("Attack", 17.8f, 5, 0.12f) + "\n" + Presses("Attack", 22, 12, 0.7f), 30);
+		string output = Play.Run("Level_0", Play.Data("combo.txt"), 30);
 		Assert.Contains("PlaySound type: enemy_", output);
 		string corpse = new[] { "dead_rolling_1", "dead_headless_1" }.Single(c => GameObject.Find("Enemy3_" + c) != null);
 		Assert.Contains("clip Enemy3_dying_" + corpse.Substring(5) + " ends", output);

@@ -149,7 +149,7 @@ public class LevelTests
 	[Fact]
 	public void EnemyHitsLowerHealthAndBarUntilDeathThenThePlayerRespawnsAtTheCheckpoint()
 	{
-		string output = Play.Run("Level_0", Play.Upto(Walk, 5.9f), 12);
+		string output = Play.Run("Level_0", Play.Data("stand.txt"), 12);
 		int health = Bull.health;
 		Assert.InRange(health, 1, 99);
 		Assert.Equal(health * 2 / 5f, GameObject.Find("Player Energy").transform.GetChild(1).localScale.x, 3);

@@ -121,7 +121,7 @@ public class EnemyRulesTests
 	/// <summary>Level_0 until the fight's first enemies have landed and face the player.</summary>
 	static void Fight(float until)
 	{
-		Play.Run("Level_0", "5 axis Horizontal 1\n5.9 axis Horizontal 0", until);
+		Play.Run("Level_0", Play.Data("stand.txt"), until);
 	}
 	static EnemyEntity Enemy(int n) { return GameObject.Find("Enemy" + n + " Container").GetComponentsInChildren<EnemyEntity>().First(); }
 	static EnemyStatesMachine States(EnemyEntity e) { return Play.Get<EnemyStatesMachine>(e, "_statesController"); }

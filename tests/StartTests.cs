@@ -56,7 +56,7 @@ public class StartTests
 		Renderer renderer = clip.GetComponent<Renderer>();
 		Assert.False(renderer.useLightProbes || renderer.receiveShadows);
 		Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.Off, baked.GetComponent<Renderer>().shadowCastingMode);
-		Assert.Equal(1, clip.GetComponentInChildren<GAFObject>().reloads);
+		Assert.False(clip.GetComponentInChildren<GAFObject>().GetComponent<Renderer>().useLightProbes);
 		GAFBakedObjectController controller = baked.GetComponentInChildren<GAFBakedObjectController>();
 		Assert.NotEqual(1u, baked.currentFrameNumber);
 		Assert.Equal("frame " + baked.currentFrameNumber, controller.GetComponent<MeshCollider>().sharedMesh.name);

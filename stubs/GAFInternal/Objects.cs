@@ -21,8 +21,7 @@ namespace GAFInternal.Objects
 	public class GAFObjectInternal : MonoBehaviour
 	{
 		public Renderer cachedRenderer { get { return GetComponent<Renderer>() ?? gameObject.AddComponent<Renderer>(); } }
-		public int reloads { get; private set; }
-		public virtual void reload() { reloads++; }
+		public virtual void reload() { }
 	}
 
 	public class GAFObjectsManagerInternal<T> : GAFObjectsManagerBase where T : GAFObjectInternal

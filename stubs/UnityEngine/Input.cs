@@ -7,7 +7,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Return, Escape, Space, U, O, LeftArrow, RightArrow, UpArrow, DownArrow, A, D, W, S, J, K, L }
+	public enum KeyCode { None, Return, U, O }
 
 	public static class Input
 	{
@@ -80,8 +80,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; Debug.Log("audio " + name + " " + (clip == null ? "(none)" : clip.name)); }
+		public void Play() { Debug.Log("audio " + name + " " + (clip == null ? "(none)" : clip.name)); }
 		public void PlayOneShot(AudioClip shot) { Debug.Log("audio " + name + " " + (shot == null ? "(none)" : shot.name)); }
 	}
 

@@ -10,19 +10,19 @@ namespace UnityEngine
 
 	public class PhysicsMaterial2D : Object
 	{
-		public float friction = 0.4f, bounciness;
+		public float friction = 0.4f;
 		public PhysicsMaterial2D(string name) { this.name = name; }
 	}
 
 	public class Rigidbody2D : Component
 	{
 		public Vector2 velocity;
-		public float gravityScale = 1, angularVelocity, mass = 1;
+		public float gravityScale = 1, angularVelocity;
 		public bool isKinematic, fixedAngle;
 
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
 		{
-			velocity += force * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime) / mass;
+			velocity += force * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
 		}
 	}
 
@@ -60,7 +60,7 @@ namespace UnityEngine
 
 	public class BoxCollider2D : Collider2D
 	{
-		public Vector2 size = Vector2.one;
+		public Vector2 size = new Vector2(1, 1);
 		internal override void LocalBox(out Vector2 min, out Vector2 max) { min = offset - size / 2; max = offset + size / 2; }
 	}
 
@@ -78,13 +78,11 @@ namespace UnityEngine
 	{
 		public Collider2D collider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public static class Physics2D
 	{
-		public static Vector2 gravity = new Vector2(0, -9.81f);
+		static readonly Vector2 gravity = new Vector2(0, -9.81f);
 		static HashSet<(Collider2D, Collider2D, bool)> contacts = new HashSet<(Collider2D, Collider2D, bool)>();
 
 		static readonly bool[,] ignored = new bool[32, 32];

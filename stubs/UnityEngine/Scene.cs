@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static bool buildingAsset, buildingScene, endOfFrame;
 		internal static string pendingLoad;
 		internal static AsyncOperation pendingAsync;
-		public static int frame { get; private set; }
+		internal static int frame { get; private set; }
 
 		/// <summary>Registers a scene: the code that creates its objects when it is loaded.</summary>
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
