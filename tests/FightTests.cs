@@ -190,6 +190,8 @@ public class FightTests
 		Assert.Contains("clip Enemy3_dying_" + corpse.Substring(5) + " ends", output);
 		Assert.True(GameObject.Find("Enemy3_" + corpse).GetComponent<Renderer>().material.color.r < 0.5f);
 		Assert.DoesNotContain(Enemies(), e => e.gameObject.activeSelf && e.name == "Enemy3(Clone)");
+		var controller = Play.Get<EnemyPlayerController>(GameObject.Find("Level").GetComponent<Level>(), "_controller");
+		Assert.Empty(Play.Get<List<EnemySensor>>(controller, "_listEnemies"));
 		Assert.Contains("startPolley", output);
 	}
 }

@@ -159,6 +159,7 @@ public class LevelTests
 		Play.More("", deathTime + 2.9f);
 		Assert.True(FadeAlpha > 0.5f);
 		output = Play.More("", deathTime + 3.2f);
+		Assert.DoesNotContain("SE RESETEAN LOS PILARES", output);
 		Assert.Equal(100, Bull.health);
 		Assert.Equal(new Vector3(12, 0, 0), Bull.transform.position);
 		Assert.Equal(2, CurrentScene);
