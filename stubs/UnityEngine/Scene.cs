@@ -39,12 +39,11 @@ namespace UnityEngine
 		/// <summary>Destroys the loaded scene and clears every scene, asset and clock, as a new start of the engine.</summary>
 		public static void Reset(float frameStep)
 		{
-			foreach (GameObject g in objects.ToArray()) Run(() => DestroyNow(g));
-			objects.Clear(); scenes.Clear(); assetMakers.Clear(); assets.Clear(); toDestroy.Clear();
+			Unload();
+			scenes.Clear(); assetMakers.Clear(); assets.Clear(); toDestroy.Clear();
 			pendingLoad = null; pendingAsync = null; frame = 0;
 			Time.Reset(frameStep);
 			Input.Clear();
-			Physics2D.Clear();
 			Physics2D.ClearLayers();
 			Random.InitState(0);
 			Application.loadedLevelName = "";
@@ -53,16 +52,21 @@ namespace UnityEngine
 		/// <summary>Destroys the loaded scene and builds the named one, waking its objects.</summary>
 		public static void Load(string name)
 		{
-			foreach (GameObject g in objects.ToArray()) DestroyNow(g);
-			objects.Clear();
-			Physics2D.Clear();
+			Unload();
 			if (!scenes.TryGetValue(name, out Action build)) throw new UnityException("Scene '" + name + "' is not registered");
 			Application.loadedLevelName = name;
-			Console.WriteLine("scene " + name);
+			Debug.Log("scene " + name);
 			buildingScene = true;
 			try { build(); }
 			finally { buildingScene = false; }
 			foreach (GameObject g in objects.ToArray()) if (g.activeInHierarchy) WakeObject(g);
+		}
+
+		static void Unload()
+		{
+			foreach (GameObject g in objects.ToArray()) Run(() => DestroyNow(g));
+			objects.Clear();
+			Physics2D.Clear();
 		}
 
 		internal static void Add(GameObject g) { if (!g.isAsset) objects.Add(g); }
