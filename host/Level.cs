@@ -97,9 +97,7 @@ public static partial class Scenes
 				Scene.RegisterAsset("Prefabs/Tutorial/" + platform + "/Tip_" + tip, () =>
 				{
 					var g = new GameObject("Tip_" + tip, typeof(RectTransform));
-					var clip = g.AddComponent<GAFMovieClip>();
-					clip.framesCount = 30;
-					clip.wrapMode = Once;
+					ClipOn(g, 30, Once);
 					return g;
 				});
 		for (int n = 1; n <= 3; n++)
@@ -220,8 +218,9 @@ public static partial class Scenes
 			Box(box, 0.8f, 0.8f);
 			box.AddComponent<AnimationManager>();
 			Clips(box, "Box", "box_falling:10:L", "box_destroying:15");
-			Box(Make("PlayerTrigger", box.transform), 0.8f, 0.8f, 0, 0, true);
-			box.transform.GetChild(2).gameObject.AddComponent<BoxPlayerTrigger>();
+			var trigger = Make("PlayerTrigger", box.transform);
+			Box(trigger, 0.8f, 0.8f, 0, 0, true);
+			trigger.AddComponent<BoxPlayerTrigger>();
 			box.AddComponent<Box>();
 		}
 		objects.boxesContainer = boxes;
@@ -231,9 +230,7 @@ public static partial class Scenes
 		var polley = Make("Polley", null, 52, 0);
 		Box(polley, 2, 3, 0, 1.5f, true).enabled = false;
 		objects.item = polley.AddComponent<Item>();
-		var polleyClip = polley.AddComponent<GAFMovieClip>();
-		polleyClip.framesCount = 40;
-		polleyClip.wrapMode = Once;
+		ClipOn(polley, 40, Once);
 		objects.polleyGlow = Make("polley_glow", null, 52, 0);
 		var plane = Make("Plane", null, 56, 10, "Plane");
 		Body(plane, true);
@@ -243,18 +240,14 @@ public static partial class Scenes
 		objects.plane = plane;
 		var explosion = Make("Explosion", null, 56, 1);
 		Box(explosion, 3, 2, 0, 0, true);
-		var explosionClip = explosion.AddComponent<GAFMovieClip>();
-		explosionClip.framesCount = 30;
-		explosionClip.wrapMode = Once;
+		ClipOn(explosion, 30, Once);
 		explosion.AddComponent<Explosion>();
 		Make("maskdoor", null, 58, 0);
 		Make("door_destroyed", null, 58, 0);
 
 		var wall = Make("Wall", null, 64, 0, "Wall");
 		Box(wall, 1, 6, 0, 3);
-		var wallClip = wall.AddComponent<GAFMovieClip>();
-		wallClip.framesCount = 20;
-		wallClip.wrapMode = Once;
+		ClipOn(wall, 20, Once);
 		wall.AddComponent<Wall>();
 		objects.wall = wall;
 		var fighters = Make("bull fighters placing explosives", null, 66, 0);

@@ -21,14 +21,19 @@ public static partial class Scenes
 	}
 
 	/// <summary>A child object holding a blank clip; AnimationManager names it by what follows the first underscore.</summary>
-	public static GAFMovieClip Clip(GameObject parent, string name, uint frames, GAFWrapMode wrap, float frameRate = 30)
+	public static GAFMovieClip Clip(GameObject parent, string name, uint frames, GAFWrapMode wrap)
 	{
 		var child = new GameObject(name);
 		if (parent != null) child.transform.SetParent(parent.transform, false);
-		var clip = child.AddComponent<GAFMovieClip>();
+		return ClipOn(child, frames, wrap);
+	}
+
+	/// <summary>A blank clip on the object itself.</summary>
+	static GAFMovieClip ClipOn(GameObject g, uint frames, GAFWrapMode wrap)
+	{
+		var clip = g.AddComponent<GAFMovieClip>();
 		clip.framesCount = frames;
 		clip.wrapMode = wrap;
-		clip.frameRate = frameRate;
 		return clip;
 	}
 
