@@ -55,6 +55,7 @@ public class FightTests
 		Play.More(combo, 20.9f);
 		Assert.Equal(60 - 4 * 5 - 10, enemy.enemyData.currentLive);
 		Assert.InRange(Math.Abs(GameObject.Find("Camera").transform.position.y - camera), 0.1f, 0.3f);
+		Assert.Equal(-10, GameObject.Find("Camera").transform.position.z, 3);
 		output = Play.More(combo, 23.4f);
 		Assert.Contains("clip Bull_combo_attack_1 plays", output);
 		Assert.DoesNotContain("clip Bull_combo_attack_2 plays", output);

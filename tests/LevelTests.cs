@@ -35,7 +35,7 @@ public class LevelTests
 		Assert.Equal(3, Children("Enemy1_Death Container").Length);
 		Assert.Contains("tutorial_grab", Children("Tutorial Tip Container"));
 		Assert.NotNull(GameObject.Find("Effects Manager"));
-		Assert.Equal(40, GameObject.Find("Player Energy").transform.GetChild(1).localScale.x, 3);
+		Assert.Equal(2, GameObject.Find("Player Energy").transform.GetChild(1).localScale.x, 3);
 		Assert.InRange(FadeAlpha, 0.01f, 0.99f);
 		Play.More("", 6);
 		Assert.Equal(0, FadeAlpha);
@@ -152,7 +152,7 @@ public class LevelTests
 		string output = Play.Run("Level_0", Play.Data("stand.txt"), 12);
 		int health = Bull.health;
 		Assert.InRange(health, 1, 99);
-		Assert.Equal(health * 2 / 5f, GameObject.Find("Player Energy").transform.GetChild(1).localScale.x, 3);
+		Assert.Equal(health * 2 / 100f, GameObject.Find("Player Energy").transform.GetChild(1).localScale.x, 3);
 		float deathTime = 0;
 		while (Bull.health > 0) { Play.More("", Time.time + 0.5f); deathTime = Time.time; }
 		Assert.True(deathTime < 40);
@@ -161,6 +161,7 @@ public class LevelTests
 		output = Play.More("", deathTime + 3.2f);
 		Assert.DoesNotContain("SE RESETEAN LOS PILARES", output);
 		Assert.Equal(100, Bull.health);
+		Assert.Equal(2, GameObject.Find("Player Energy").transform.GetChild(1).localScale.x, 3);
 		Assert.Equal(new Vector3(12, 0, 0), Bull.transform.position);
 		Assert.Equal(2, CurrentScene);
 		Assert.Equal(0, ActiveEnemies());

@@ -283,7 +283,7 @@ public class CameraController : MonoBehaviour
 
 		int directionX = 1;
 		int directionY = 1;
-		Vector3 translation = Vector3.zero;
+		Vector3 translation = initialPosition;
 
 		float nextHorizontalShakeTime = 0;
 		while(Time.time < endTime)

@@ -31,9 +31,9 @@ namespace LorriFen.BullJhonson
 		
 		private void updateEnergyBarScale(int damage=0){
 			Vector3 scale = _energyBar.localScale;
-			// Full scale maps to health 5, so each point is a fifth of the bar: with scale 2,
-			// health 3 gives 1.2.
-			scale.x = _player.health * (_initialScale / 5);
+			// Full scale maps to health 100, so each point is a hundredth of the bar: with scale 2,
+			// health 50 gives 1.
+			scale.x = _player.health * (_initialScale / 100);
 			_energyBar.localScale = scale;
 
 		}
