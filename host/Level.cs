@@ -178,7 +178,7 @@ public static partial class Scenes
 
 		Box(Make("Floor", null, 50, -0.5f, "Floor"), 170, 1);
 
-		var camera = Make("Camera", null, 0, 2);
+		var camera = Make("Camera");
 		camera.transform.localPosition = new Vector3(0, 2, -10);
 		camera.AddComponent<Camera>();
 		var controller = camera.AddComponent<CameraController>();

@@ -14,7 +14,7 @@ public static class Play
 	public static string Run(string scene, string script, float seconds)
 	{
 		LorriFen.BullJhonson.GameController.Instance.isKeyBoard = true;
-		return Capture(() => { Program.Start(scene); Program.Run(InputAction.Parse(script.Split('\n')), seconds); });
+		return Capture(() => Program.Start(scene)) + More(script, seconds);
 	}
 
 	/// <summary>Runs on from where the last run stopped, to the given game time.</summary>

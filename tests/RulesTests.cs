@@ -27,8 +27,8 @@ public class InputRulesTests
 
 	static string Stick(float from, float every, params string[] directions)
 	{
-		var axes = new Dictionary<string, string> { { U, "0 -1" }, { D, "0 1" }, { Le, "-1 0" }, { R, "1 0" }, { N, "0 0" } };
-		return string.Join("\n", directions.Select((d, i) => (from + i * every) + " axis HorizontalZ " + axes[d].Split(' ')[0] + "\n" + (from + i * every) + " axis VerticalZ " + axes[d].Split(' ')[1]));
+		var axes = new Dictionary<string, Vector2> { { U, new Vector2(0, -1) }, { D, new Vector2(0, 1) }, { Le, new Vector2(-1, 0) }, { R, new Vector2(1, 0) }, { N, Vector2.zero } };
+		return string.Join("\n", directions.Select((d, i) => { float t = from + i * every; return t + " axis HorizontalZ " + axes[d].x + "\n" + t + " axis VerticalZ " + axes[d].y; }));
 	}
 
 	[Fact]

@@ -80,7 +80,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1;
-		public void Play() { Debug.Log("audio " + name + " " + (clip == null ? "(none)" : clip.name)); }
+		public void Play() { PlayOneShot(clip); }
 		public void PlayOneShot(AudioClip shot) { Debug.Log("audio " + name + " " + (shot == null ? "(none)" : shot.name)); }
 	}
 

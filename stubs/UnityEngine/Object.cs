@@ -83,21 +83,20 @@ namespace UnityEngine
 		internal readonly List<Routine> routines = new List<Routine>();
 		internal readonly List<KeyValuePair<string, float>> invokes = new List<KeyValuePair<string, float>>();
 
-		public Coroutine StartCoroutine(IEnumerator routine)
+		public Coroutine StartCoroutine(IEnumerator routine) { return StartRoutine(routine, ""); }
+		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
-			var r = new Routine { owner = this, name = "" };
+			MethodInfo m = Messages.Find(GetType(), methodName);
+			return StartRoutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }), methodName);
+		}
+
+		Coroutine StartRoutine(IEnumerator routine, string name)
+		{
+			var r = new Routine { owner = this, name = name };
 			r.stack.Push(routine);
 			routines.Add(r);
 			r.Step();
 			return r.handle;
-		}
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			MethodInfo m = Messages.Find(GetType(), methodName);
-			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-			Coroutine c = StartCoroutine(routine);
-			if (routines.Count > 0 && routines[routines.Count - 1].handle == c) routines[routines.Count - 1].name = methodName;
-			return c;
 		}
 		public void StopCoroutine(string methodName) { foreach (var r in routines.Where(r => r.name == methodName)) r.done = true; }
 		public void StopAllCoroutines() { foreach (var r in routines) r.done = true; }
@@ -138,7 +137,7 @@ namespace UnityEngine
 			if (before != activeInHierarchy) Scene.ActiveChanged(this, activeInHierarchy);
 		}
 
-		Component Attach(Type type)
+		internal Component Attach(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;

@@ -220,13 +220,7 @@ namespace UnityEngine
 			g.transform.SetParent(parent, false);
 			g.transform.localPosition = source.transform.localPosition;
 			g.transform.localScale = source.transform.localScale;
-			foreach (Component c in source.components.Where(c => !(c is Transform)))
-			{
-				var copy = (Component)Activator.CreateInstance(c.GetType(), true);
-				copy.gameObject = g;
-				g.components.Add(copy);
-				map[c] = copy;
-			}
+			foreach (Component c in source.components.Where(c => !(c is Transform))) map[c] = g.Attach(c.GetType());
 			foreach (Transform child in source.transform.children) CloneTree(child.gameObject, g.transform, map);
 			return g;
 		}
