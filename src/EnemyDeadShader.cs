@@ -27,8 +27,10 @@ public class EnemyDeadShader : MonoBehaviour {
 
 	public void beginDeadShader()
 	{
-		// The colour is reset first so that calling this again begins from the original colour.
+		// The colour is reset and a running fade stopped first, so that calling this again begins
+		// from the original colour.
 		this._renderer.material.color = this._originalColor;
+		StopCoroutine("deadShaderCoroutine");
 		StartCoroutine("deadShaderCoroutine");
 	}
 

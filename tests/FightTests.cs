@@ -62,6 +62,16 @@ public class FightTests
 	}
 
 	[Fact]
+	public void PlayingTheRunningHitAgainKeepsItsChainToTheNext()
+	{
+		Play.Run("Level_0", Play.Upto(Walk, 5.8f) + "\n6.6 button Attack down\n6.65 button Attack up\n6.7 button Attack down\n6.75 button Attack up", 6.8f);
+		Assert.Equal("combo_attack_1", Clip);
+		Bull.GetComponent<AnimationManager>().play("combo_attack_1", true);
+		string output = Play.More("", 7.8f);
+		Assert.Contains("clip Bull_combo_attack_2 plays", output);
+	}
+
+	[Fact]
 	public void ADashHurtsEachEnemyInReachOnce()
 	{
 		Play.Run("Level_0", Play.Upto(Walk, 11.9f), 12.3f);
@@ -122,6 +132,17 @@ public class FightTests
 		Assert.Contains("clip Bull_roll ends", output);
 		Assert.False(GameObject.Find("Wall").GetComponent<BoxCollider2D>().enabled);
 		Assert.True(Bull.transform.position.x > 65);
+	}
+
+	[Fact]
+	public void ATrapDeathDuringTheQuickTimeRespawnsThePlayerStandingAtTheCheckpoint()
+	{
+		string circling = Play.Upto(Walk, 33.6f) + "\n29.4 axis Horizontal 0";
+		Play.Run("Level_0", circling, 29.5f);
+		Bull.hitPlayerWithTrap();
+		Play.More(circling, 35);
+		Assert.Equal(30, Bull.transform.position.x, 1);
+		Assert.Equal("idle", Clip);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using LorriFen.BullJhonson;
 using LorriFen.BullJhonson.XMLReader;
@@ -39,6 +40,24 @@ public class LevelDataTests
 		Assert.Equal("Final", level.listSceneData.Last().endOfLevelData.nextLevelName);
 		Assert.Equal(Level.EndOfLevelStartCondition.PLAYER_POSITION, level.listSceneData.Last().endOfLevelData.startCondition);
 		Assert.Null(LevelManager.getInstance().loadLevelData(7));
+	}
+
+	[Fact]
+	public void DecimalsWithADotReadTheSameOnADeviceWithADecimalComma()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			SceneData scene = Load("<scene index='0' type='FIGHT' startCondition='LEVEL_START' startParameter=''>" + Camera.Replace("<height>2</height>", "<height>2.5</height>") + "<checkPoint index='0'><position>12.5,0</position></checkPoint></scene>").listSceneData[0];
+			Assert.Equal(2.5f, scene.cameraData[0].height);
+			Assert.Equal(new Vector2(12.5f, 0), scene.checkPointData.position);
+			Play.Run("Level_0", "", 4.6f);
+			Assert.True(Play.Get<bool>(GameObject.Find("Bull").GetComponent<Player>(), "_enableInput"));
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]

@@ -39,6 +39,11 @@ public class LevelTests
 		Assert.InRange(FadeAlpha, 0.01f, 0.99f);
 		Play.More("", 6);
 		Assert.Equal(0, FadeAlpha);
+		bool chained = false;
+		CameraDirector director = GameObject.Find("Camera").GetComponent<CameraDirector>();
+		director.startFadeInEffect(Color.black, 5, () => director.startFadeOutEffect(Color.black, 5, () => chained = true));
+		Play.More("", 9);
+		Assert.True(chained);
 	}
 
 	[Fact]
@@ -85,6 +90,36 @@ public class LevelTests
 		Play.More(Walk + "\n20.1 axis Horizontal -1", 23);
 		Assert.Equal(windowLeft, CameraTransform.position.x, 1);
 		Assert.InRange(Bull.transform.position.x - left.position.x, 1, 2);
+	}
+
+	[Fact]
+	public void APanningCentreBeyondTheLevelsEdgeIsReachedAndPanningBegins()
+	{
+		Play.Run("Level_0", Walk, 7);
+		var panning = new CameraMovementInfo(CameraController.CameraMovement.PANNING, Bull.transform, 6, 2, 3) { panningCenterPosition = -40, rightPanning = 20 };
+		CameraTransform.GetComponent<CameraController>().changeMovementType(panning);
+		Play.More(Walk, 11);
+		Assert.Equal(-30 + 6 * 16f / 9 + 20, CameraTransform.position.x, 1);
+	}
+
+	[Fact]
+	public void ADeathBeforeAnyCheckpointHoldsTheTimedSceneBackAndRestartsTheLevel()
+	{
+		Play.Capture(() =>
+		{
+			Program.Start("Main");
+			string level = ((TextAsset)Resources.Load("XMLData/Level_0")).text.Replace("<checkPoint index=\"0\"><position>0,0</position></checkPoint>", "");
+			Scene.RegisterAsset("XMLData/Level_0", () => new TextAsset(level));
+			Scene.Load("Level_0");
+		});
+		string output = Play.More("", 1);
+		Bull.hitPlayerWithTrap();
+		output += Play.More("", 3.5f);
+		Assert.Equal(0, CurrentScene);
+		output += Play.More("", 7.2f);
+		Assert.Equal(1, CurrentScene);
+		Assert.Equal(100, Bull.health);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]
@@ -163,6 +198,7 @@ public class LevelTests
 		Assert.Equal(100, Bull.health);
 		Assert.Equal(2, GameObject.Find("Player Energy").transform.GetChild(1).localScale.x, 3);
 		Assert.Equal(new Vector3(12, 0, 0), Bull.transform.position);
+		Assert.Equal(-10, CameraTransform.position.z);
 		Assert.Equal(2, CurrentScene);
 		Assert.Equal(0, ActiveEnemies());
 		Play.More("", deathTime + 5);
@@ -179,6 +215,8 @@ public class LevelTests
 		Assert.True(InputEnabled);
 		output = Play.More(Walk, 6.1f);
 		Assert.Contains("clip tutorial_jump plays", output);
+		Assert.Equal(2, CurrentScene);
+		Assert.True(InputEnabled);
 		output = Play.More(Walk, 20);
 		Assert.Equal(1, Count(output, "clip tutorial_grab plays"));
 		output = Play.More(Walk, 27);

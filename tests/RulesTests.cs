@@ -50,6 +50,7 @@ public class InputRulesTests
 		Assert.Equal("fatality_1", ComboNames.getComboName(L(U, R, D, Le, U, D), Fatalities));
 		Assert.Equal("fatality_2", ComboNames.getComboName(L(Le, Le, U, R, D, U), Fatalities));
 		Assert.Equal("fatality_3", ComboNames.getComboName(L(U, R, N, Le, R), Fatalities));
+		Assert.Equal("fatality_1", ComboNames.getComboName(L(U, R, U, R, D, Le, U, D), Fatalities));
 		Assert.Equal("none", ComboNames.getComboName(L(U, R, D), Fatalities));
 		Assert.Equal("none", ComboNames.getComboName(L(U, R, D, U), L("fatality_1", "break_wall")));
 		Assert.Equal("break_wall", ComboNames.getComboName(L(Le, R), L("break_wall")));
@@ -94,6 +95,24 @@ public class InputRulesTests
 		keys.addQuickTime(AnaloguePack.CIRCULAR, 5, n => results.Add("finished " + n), n => results.Add("quick cancel " + n), n => results.Add("update"));
 		Play.More("", 6.2f);
 		Assert.Equal("quick cancel none", results.Last());
+	}
+
+	[Fact]
+	public void ControlExecutesAStickComboOnceAndItsCallbackMayStartTheNextReading()
+	{
+		Control stick = Pad<Control>();
+		var results = new List<string>();
+		stick.setting(Fatalities, n =>
+		{
+			results.Add("execute " + n);
+			stick.setting(L("break_wall"), m => results.Add("execute " + m), m => results.Add("cancel " + m));
+			stick.readAxis(1);
+			stick.init();
+		}, n => results.Add("cancel " + n));
+		stick.readAxis(2);
+		stick.init();
+		Play.More(Stick(0.1f, 0.1f, U, R, D, Le, U, D, N, N, N, N, N, Le, R, N), 2);
+		Assert.Equal(new[] { "execute fatality_1", "execute break_wall" }, results);
 	}
 
 	[Fact]
@@ -172,6 +191,7 @@ public class EnemyRulesTests
 		perception.grabByHorn = true;
 		Frame();
 		Assert.Equal(EnemyAggresiveStates.RAISED, States(enemy).currentAggresiveState);
+		perception.isLanded = false;
 		Frame();
 		Assert.Equal(EnemyAggresiveStates.RAISED, States(enemy).currentAggresiveState);
 		Frame();
@@ -180,6 +200,17 @@ public class EnemyRulesTests
 		Frame();
 		Assert.Equal(EnemyAggresiveStates.ESCAPE_FROM_GRAB, States(enemy).currentAggresiveState);
 		Assert.Equal(60, enemy.enemyData.currentLive);
+	}
+
+	[Fact]
+	public void AKilledOneWaveStartsOnceWhenMoreDieBeforeIt()
+	{
+		Fight(7.6f);
+		Enemy(1).kill(EnemyDeathType.ROLLING_1);
+		Enemy(2).kill(EnemyDeathType.ROLLING_1);
+		string output = Play.More("", 10);
+		Assert.Equal(1, output.Split('\n').Count(l => l == "clip Enemy3_falling plays"));
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]

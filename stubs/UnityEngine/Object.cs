@@ -104,6 +104,7 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
 		public void CancelInvoke() { invokes.Clear(); }
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
+		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.Key == methodName); }
 	}
 
 	public class GameObject : Object

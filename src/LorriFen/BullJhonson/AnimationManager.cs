@@ -56,8 +56,8 @@ public class AnimationManager : MonoBehaviour{
 			Debug.LogError("No se encontro en el prefab animacion con nombre: " + name);	
 		}
 		
-		_currentAuxiliar = null;
 		if( _listAnimations.ContainsKey(name)){
+			_currentAuxiliar = null;
 			_isTriggerExecuted = false;
 			stopAll();
 			_currentAnimationName = name;
@@ -82,8 +82,8 @@ public class AnimationManager : MonoBehaviour{
 			Debug.LogError("No se encontro en el prefab animacion con nombre: " + name);	
 		}
 		
-		_currentAuxiliar = null;
 		if( _listAnimations.ContainsKey(name) && getName(_currentAnimation) != name ){
+			_currentAuxiliar = null;
 			_isTriggerExecuted = false;
 			_canCut = canCut;
 			stopAll();

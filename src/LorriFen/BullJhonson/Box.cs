@@ -70,6 +70,7 @@ namespace LorriFen.BullJhonson {
 		{
 			_actived = false;
 			_rigibody.isKinematic = true;
+			_rigibody.velocity = Vector2.zero;
 			transform.localPosition = _initialPosition;
 			GetComponent<BoxCollider2D>().enabled = true;
 			_animationManager.stop();

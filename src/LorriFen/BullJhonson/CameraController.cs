@@ -131,9 +131,11 @@ public class CameraController : MonoBehaviour
 			if(!positionTransitionCompleted)
 			{
 				// The target is refetched without height after each step, so the height is added
-				// again on every pass.
+				// again on every pass. It is kept within the global bounds, so a target near or
+				// beyond them is still reached.
 				targetPosition.y += _cameraAltitude;
 				targetPosition.z = transform.position.z;
+				targetPosition = rectifyGlobalCameraBounds(targetPosition);
 				
 				if(Vector3.Distance(transform.position, targetPosition) > 0.2f)
 				{

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using LorriFen.BullJhonson.XMLReader;
+using System.Globalization;
 
 namespace LorriFen.BullJhonson
 {
@@ -174,7 +175,7 @@ namespace LorriFen.BullJhonson
 						Log.Armando("TIMER");
 						// startParameter holds the delay in seconds; text that is not a number
 						// throws here and stops the rest of the list.
-						float startTime = float.Parse(cameraData.startParameter);
+						float startTime = float.Parse(cameraData.startParameter, CultureInfo.InvariantCulture);
 						StartCoroutine(this.startCameraMovementByTimer(cameraData, startTime));
 						break;
 					default:
@@ -221,9 +222,9 @@ namespace LorriFen.BullJhonson
 					// parameterList must hold at least three comma-separated numbers: centre, left
 					// and right, for example "12,4,6". Fewer values throw an index error.
 					string[] aux = parameterList.Split(',');
-					newMovementData.panningCenterPosition = float.Parse(aux[0]);
-					newMovementData.leftPanning = float.Parse(aux[1]);
-					newMovementData.rightPanning = float.Parse(aux[2]);
+					newMovementData.panningCenterPosition = float.Parse(aux[0], CultureInfo.InvariantCulture);
+					newMovementData.leftPanning = float.Parse(aux[1], CultureInfo.InvariantCulture);
+					newMovementData.rightPanning = float.Parse(aux[2], CultureInfo.InvariantCulture);
 					this.activatePlayerBounds(true);
 					break;
 				default:
@@ -336,9 +337,9 @@ namespace LorriFen.BullJhonson
 			Log.Armando("restartCameraToCheckPoint");
 			// The checkpoint position is raised by the move's height so the camera frames it the
 			// way the scripted move would; the parameter is a copy, so the caller's value stays
-			// the same.
+			// the same. The camera keeps its depth.
 			checkPointPosition.y += cameraData.height;
-			this._camera.transform.position = checkPointPosition;
+			this._camera.transform.position = new Vector3(checkPointPosition.x, checkPointPosition.y, this._camera.transform.position.z);
 			this._camera.orthographicSize = cameraData.size;
 		}
 
@@ -378,11 +379,13 @@ namespace LorriFen.BullJhonson
 		private void fadeEffectCompleted()
 		{
 			Log.Armando("<color=purple>SE COMPLETO EL EFECTO DE FADE</color>");
-			// The callback is cleared after it runs, so each fade calls its callback once at most.
+			// The callback is cleared before it runs, so each fade calls its callback once at most
+			// and a fade the callback starts keeps its own.
 			if (this._onCompletedFade != null)
 			{
-				this._onCompletedFade.Invoke();
+				Action onCompletedFade = this._onCompletedFade;
 				this._onCompletedFade = null;
+				onCompletedFade.Invoke();
 			}
 		}
 

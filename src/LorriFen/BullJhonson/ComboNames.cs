@@ -67,7 +67,7 @@ namespace LorriFen.BullJhonson
 	    
 		/// <summary>
 		/// Steps through the recorded list from index, comparing it to the pattern in order; on a
-		/// mismatch it moves one recorded entry on and tries again recursively.
+		/// mismatch it tries again recursively from the entry after the one this try began at.
 		/// </summary>
 		static bool checkDirections(List<string> listToCompare, List<string> originalList, int index){
 		    // Stops the recursion once there is too little recorded input left to fit the whole
@@ -80,7 +80,7 @@ namespace LorriFen.BullJhonson
 	                Debug.Log("<color=orange>ComboNames original: " + originalList[i] + "</color>");
 	                Debug.Log("<color=orange>ComboNames registrdo: " + listToCompare[i] + "</color>");
 	                Debug.Log("Index: " + index);
-	                index++;
+	                index = index - i + 1;
 	                try
 	                {
 	                   return checkDirections(listToCompare, originalList, index);

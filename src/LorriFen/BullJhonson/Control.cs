@@ -79,7 +79,10 @@ namespace LorriFen.BullJhonson
 		    if(_listDirections.Count >0)
 		        restrictValues();
             
-            checkTime();
+            // A combo just executed has reset the clock, so the time limit is checked only while
+            // a reading is still armed.
+            if(_canExecute)
+            	checkTime();
 		}
 		
 		public override void restrictValues(){
@@ -101,6 +104,7 @@ namespace LorriFen.BullJhonson
 		    
 		    Log.traceE("<color=green>AnalogueManager.restrictValues ComboName: "+comboName+"</color>");
 		    if(comboName != AnaloguePack.NOT_FOUND){
+		        _isReading = false;    
 		        if(_execute != null)
 		        {
 		            // Reset runs before the callback, so the callback can start a new reading
@@ -112,8 +116,6 @@ namespace LorriFen.BullJhonson
 		        else{
 		            Debug.LogError("No se ha asignado callback para ejecutar el combo");
 		        }
-		        
-		        _isReading = false;    
 		    }
 		}
 		

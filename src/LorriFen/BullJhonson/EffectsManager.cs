@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using LorriFen.BullJhonson.XMLReader;
 using System.Collections;
 using UnityEngine;
+using System.Globalization;
 
 namespace LorriFen.BullJhonson
 {
@@ -81,7 +82,7 @@ namespace LorriFen.BullJhonson
 		{
 			// startParameter is seconds here; a non-numeric value throws before the wait begins
 			// and that effect never fires.
-			float startTime = float.Parse(effect.startParameter);
+			float startTime = float.Parse(effect.startParameter, CultureInfo.InvariantCulture);
 			yield return new WaitForSeconds(startTime);
 			startEffect(effect);
 		}
@@ -90,7 +91,7 @@ namespace LorriFen.BullJhonson
 		{
 			// startParameter is an x coordinate here; the effect fires on the first frame the
 			// player's x reaches or passes it, which may be immediately.
-			float startPosition = float.Parse(effect.startParameter);
+			float startPosition = float.Parse(effect.startParameter, CultureInfo.InvariantCulture);
 
 			WaitForEndOfFrame waitForEndOfFrame = new WaitForEndOfFrame();
 			while (_player.position.x < startPosition)
@@ -107,10 +108,10 @@ namespace LorriFen.BullJhonson
 			switch (effect.type)
 			{
 				case Effect.HEARTQUAKE:
-					float duration	= float.Parse(effectProperties[0]);
-					float magnitude = float.Parse(effectProperties[1]);
-					float speed		= float.Parse(effectProperties[2]);
-					float slowDown 	= float.Parse(effectProperties[3]);
+					float duration	= float.Parse(effectProperties[0], CultureInfo.InvariantCulture);
+					float magnitude = float.Parse(effectProperties[1], CultureInfo.InvariantCulture);
+					float speed		= float.Parse(effectProperties[2], CultureInfo.InvariantCulture);
+					float slowDown 	= float.Parse(effectProperties[3], CultureInfo.InvariantCulture);
 					bool usesSound 	= bool.Parse(effectProperties[4]);
 					_cameraDirector.startEartquakeEffect(duration, magnitude, speed, slowDown);
 					if (usesSound)
@@ -130,9 +131,9 @@ namespace LorriFen.BullJhonson
 					// FADE_IN_OUT fields are color name, duration, delay in and delay out; they
 					// are parsed so bad data still throws, but nothing is shown.
 					Color fadeColor	= getColorFromString(effectProperties[0]);
-					float fadeDuration = float.Parse(effectProperties[1]);
-					float fadeDelayIn = float.Parse(effectProperties[2]);
-					float fadeDelayOut = float.Parse(effectProperties[3]);
+					float fadeDuration = float.Parse(effectProperties[1], CultureInfo.InvariantCulture);
+					float fadeDelayIn = float.Parse(effectProperties[2], CultureInfo.InvariantCulture);
+					float fadeDelayOut = float.Parse(effectProperties[3], CultureInfo.InvariantCulture);
 
 					Log.Dorrovex("<color=red>EFECTO DE FADE_IN_OUT NO IMPLEMENTADO AUN.</color>");
 					break;

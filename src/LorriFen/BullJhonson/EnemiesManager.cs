@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LorriFen.BullJhonson.XMLReader;
+using System.Globalization;
 
 namespace LorriFen.BullJhonson
 {
@@ -276,17 +277,17 @@ namespace LorriFen.BullJhonson
                     // is empty.
                     if (_enemiesInSceneCounter == 0)
                     {
-                        float startTime = float.Parse(_listWavesData[_waveIndex].startParameter);
+                        float startTime = float.Parse(_listWavesData[_waveIndex].startParameter, CultureInfo.InvariantCulture);
                         Invoke("setEnemiesAppearInWave", startTime);
                     }
                     break;
                 case EnemyWaveData.WaveStartCondition.KILLED_ONE:
                     {
-                        // The wave is scheduled on any call, so every removal, plus the call from
-                        // beginEnemyWaves, can queue another Invoke for the same index until it
-                        // fires.
-                        float startTime = float.Parse(_listWavesData[_waveIndex].startParameter);
-                        Invoke("setEnemiesAppearInWave", startTime);
+                        // The wave is scheduled by the first removal, or by the call from
+                        // beginEnemyWaves; calls before it fires queue nothing more.
+                        float startTime = float.Parse(_listWavesData[_waveIndex].startParameter, CultureInfo.InvariantCulture);
+                        if (!IsInvoking("setEnemiesAppearInWave"))
+                            Invoke("setEnemiesAppearInWave", startTime);
                     }
                     break;
                 // Nothing is scheduled here, so this wave has to be started by something outside

@@ -294,9 +294,10 @@ public class EnemyAI: MonoBehaviour{
       return true;
     }
 
-    // Falling is not forced while caught or knocked down, so those animations are not cut off by
-    // leaving the ground.
+    // Falling is not forced while raised, caught or knocked down, so those animations are not cut
+    // off by leaving the ground.
     if(!_enemyPerception.isLanded &&
+        _currentAggresiveState != EnemyAggresiveStates.RAISED &&
         _currentAggresiveState != EnemyAggresiveStates.CAUGHT &&
         _currentAggresiveState != EnemyAggresiveStates.STRONG_HURT_1 &&
       _currentAggresiveState != EnemyAggresiveStates.STRONG_HURT_2 &&

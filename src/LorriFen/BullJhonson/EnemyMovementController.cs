@@ -61,6 +61,7 @@ namespace LorriFen.BullJhonson
 		public void finalize()
 		{
 			StopAllCoroutines();
+			this._movementCoroutineActivated = false;
 			this._rigidBody2D.gravityScale = this._initialGravityScale;
 			this._rigidBody2D.velocity = Vector2.zero;
 		}

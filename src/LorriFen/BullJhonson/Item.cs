@@ -47,6 +47,8 @@ namespace LorriFen.BullJhonson
 
 		private void animationComplete(IGAFMovieClip gaf)
 		{
+			// Each play adds its own trigger, so this one is removed once it has fired.
+			gaf.removeAllTriggers();
 			if (_polleyActivateCallback != null)
 				_polleyActivateCallback ();
 		}

@@ -1,6 +1,7 @@
 using System;
 using LorriFen.BullJhonson.XMLReader;
 using UnityEngine;
+using System.Globalization;
 
 namespace LorriFen.BullJhonson
 {
@@ -104,6 +105,9 @@ namespace LorriFen.BullJhonson
 			// Scene 0 is always activated directly, whatever its start condition.
 			_sceneIndex = 0;
     		activateNextIngameScene();
+			// Until a scene with checkpoint data starts, a death puts the player back at the start.
+			if (_lastCheckPoint == null)
+				_lastCheckPoint = new CheckPointData(0, _player.transform.position, 0);
     	}
 
     	/// <summary>
@@ -181,9 +185,9 @@ namespace LorriFen.BullJhonson
 					StartCoroutine("playerPositionSceneActivation");
 					break;
 				case SceneStartCondition.TIMER:
-					// startParameter must parse as a float under the current culture or
+					// startParameter must parse as a float written with a dot or
 					// float.Parse throws and the next scene never starts.
-					var startTime = float.Parse(_nextScene.startParameter);
+					var startTime = float.Parse(_nextScene.startParameter, CultureInfo.InvariantCulture);
 					Invoke("activateNextIngameScene", startTime);
 					break;
 				case SceneStartCondition.TRIGGER_EVENT:
@@ -201,7 +205,7 @@ namespace LorriFen.BullJhonson
 		private System.Collections.IEnumerator playerPositionSceneActivation()
 		{
 			Transform player = _player.transform;
-			float beginScenePosition = float.Parse(_nextScene.startParameter);
+			float beginScenePosition = float.Parse(_nextScene.startParameter, CultureInfo.InvariantCulture);
 			
 			WaitForEndOfFrame waitForEndOfFrame = new WaitForEndOfFrame();
 			// Fires once the player's x reaches the parameter; moving back left never cancels it.
@@ -249,11 +253,11 @@ namespace LorriFen.BullJhonson
 						startIngameEvent(ingameEvent);
 						break;
 					case EventStartCondition.TIMER:
-						var startTime = float.Parse(ingameEvent.startParameter);
+						var startTime = float.Parse(ingameEvent.startParameter, CultureInfo.InvariantCulture);
 						StartCoroutine(startIngameEventByTimer(ingameEvent, startTime));
 						break;
 					case EventStartCondition.PLAYER_POSITION:
-						var startXPosition = float.Parse(ingameEvent.startParameter);
+						var startXPosition = float.Parse(ingameEvent.startParameter, CultureInfo.InvariantCulture);
 						StartCoroutine(startIngameEventByPlayerPosition(ingameEvent, startXPosition));
 						break;
 				}
@@ -307,7 +311,7 @@ namespace LorriFen.BullJhonson
 						startPlayerAnimation(playerAnimation.animationName);
 						break;
 					case PlayerAnimationStartCondition.TIMER:
-						var startTime = float.Parse(playerAnimation.startParameter);
+						var startTime = float.Parse(playerAnimation.startParameter, CultureInfo.InvariantCulture);
 						StartCoroutine(startPlayerAnimationByTimer(playerAnimation.animationName, startTime));
 						break;
 					default:
@@ -344,12 +348,14 @@ namespace LorriFen.BullJhonson
 		}
 
 		/// <summary>
-		/// Death sequence: fade at 1.5 s, move to checkpoint at 3 s, inputs back at 4.5 s. Timer
-		/// and event coroutines already running are not stopped.
+		/// Death sequence: fade at 1.5 s, move to checkpoint at 3 s, inputs back at 4.5 s. A next
+		/// scene waiting on its position or timer is held back; event coroutines already running
+		/// are not stopped.
 		/// </summary>
 		private void restartPlayerToCheckPoint() {
 			Log.Dorrovex("restartPlayerToCheckPoint");
 			StopCoroutine("playerPositionSceneActivation");
+			CancelInvoke("activateNextIngameScene");
 			Invoke("showFadeInOutInPlayerDeath", 1.5f);
 			Invoke("putPlayerInCheckPoint", 3f);
 			Invoke("enablePlayerMovements", 4.5f);
@@ -424,7 +430,7 @@ namespace LorriFen.BullJhonson
 			switch (endLevelData.startCondition)
 			{
 				case EndOfLevelStartCondition.PLAYER_POSITION:
-					float playerPosition = float.Parse(endLevelData.startParameter);
+					float playerPosition = float.Parse(endLevelData.startParameter, CultureInfo.InvariantCulture);
 					StartCoroutine(checkEndOfLevelByPlayerPosition(playerPosition));
 					break;
 				case EndOfLevelStartCondition.EVENT_TRIGGER:
@@ -546,8 +552,9 @@ namespace LorriFen.BullJhonson
 
 		public void startTutorialTipByEvent(int tutorialIndex) {
 			Debug.Log("previo: _sceneIndex: " + _sceneIndex);
-			// Subtracts one because _sceneIndex already points at the next scene after activation.
-			_tutorialManager.startTutorialTipByEvent(_sceneIndex - 1, tutorialIndex);
+			// The current scene's position in the list; _sceneIndex already points past it, except
+			// in the last scene.
+			_tutorialManager.startTutorialTipByEvent(_levelData.listSceneData.IndexOf(_currentScene), tutorialIndex);
 		}
 		#endregion
 	}

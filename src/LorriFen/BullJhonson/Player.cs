@@ -131,8 +131,10 @@ namespace LorriFen.BullJhonson
             colliderDefense.enabled = true;
 
             // A checkpoint reset clears every action flag at once so no half-finished jump, dash,
-            // grab or hit state survives into the respawn and blocks input afterwards.
+            // grab, hit, fatality, turn or wall quick-time state survives into the respawn and
+            // blocks input afterwards.
             _isDead = _isDashEnd = _isDashHitting = _isJump = _isAttacking = _isDamage = _isGrabbing = _isPressed = false;
+            _isDoingFatality = _isTurningAround = _isWalkQuickTime = _isRunQuickTime = _isRollQuickTime = false;
 
             Debug.Log("resetInCheckPoint canFlip 2: " + _canFlip);
 
@@ -343,7 +345,8 @@ namespace LorriFen.BullJhonson
             if (_health <= 0)
                 return;
             // A trap kills outright whatever health is left, and it is not blocked by dash or
-            // fatality invulnerability the way hitToPlayer is.
+            // fatality invulnerability the way hitToPlayer is. Like a death by hits, it cancels
+            // any running quick time.
             _health = 0;
             numAttacks = 0;
             _isDamage = true;
@@ -352,6 +355,7 @@ namespace LorriFen.BullJhonson
             _canMove = false;
             _isTurningAround = false;
             enableInputs(false);
+            _analogueManager.cancelQuickTime();
             _animationManager.play("dead_3", false);
             _effectsManager.playRepeat("blood_splash1");
             if (playerDeathEvent != null)

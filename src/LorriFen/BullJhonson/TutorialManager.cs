@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using LorriFen.BullJhonson.XMLReader;
+using System.Globalization;
 namespace LorriFen.BullJhonson
 {
  
@@ -104,21 +105,18 @@ namespace LorriFen.BullJhonson
         }
 
         /// <summary>
-        /// This resets the kill counter for the new scene. It also locks the player's input in
-        /// playable scenes before any tip starts.
+        /// This makes the new scene current and resets its kill counter, even when it has no tips.
+        /// In playable scenes the player's input is locked only by a tip that starts with the scene
+        /// and unlocks it later.
         /// </summary>
         public void checkTutorialStartConditionInScene(Level.SceneType sceneType, int sceneIndex)        
         {         	
+            _sceneIndex = sceneIndex;                    
+            _enemyKilledCounter = 0;
+
         	//Si la escena no contiene tutorial tips, no se realizan las verificaciones
         	if (!_tutorialDictionary.ContainsKey(sceneIndex))
         		return;    
-
-        	//Bloquear el input al personaje si el tutorial cae al principio de alguna escena jugable
-        	if (sceneType != Level.SceneType.CINEMATIC)
-        		_player.GetComponent<Player>().enableInputs(false);        	
-
-            _sceneIndex = sceneIndex;                    
-            _enemyKilledCounter = 0;
 
             List<TutorialTipData> tutorialTipList = _tutorialDictionary[sceneIndex];
                         
@@ -132,7 +130,7 @@ namespace LorriFen.BullJhonson
                     case StartCondition.TIMER:
                         // startParameter is the delay in seconds. Non-numeric text throws
                         // FormatException.
-                        float startTime = float.Parse(tutorial.startParameter);
+                        float startTime = float.Parse(tutorial.startParameter, CultureInfo.InvariantCulture);
                         StartCoroutine(startTutorialTipByTimer(tutorial, startTime));              
                         break;
                     // PLAYER_POSITION, ENEMY_KILL and EVENT_TRIGGER tips are not started here.
@@ -146,6 +144,11 @@ namespace LorriFen.BullJhonson
                         break;
                 }
             }           
+
+        	//Bloquear el input al personaje si el tutorial cae al principio de alguna escena jugable
+        	// (only while a tip that started with the scene holds the lock, so its unlock lifts it)
+        	if (sceneType != Level.SceneType.CINEMATIC && IsInvoking("unlockPlayerMovements"))
+        		_player.GetComponent<Player>().enableInputs(false);        	
         }
         
         private IEnumerator startTutorialTipByTimer(TutorialTipData tutorial, float startTime)
@@ -210,7 +213,7 @@ namespace LorriFen.BullJhonson
             string[] arrayPar = tutorial.parameterList.Split(',');
             bool isInputsLocked = bool.Parse(arrayPar[0]);
             _playLimit = int.Parse(arrayPar[1]);
-            float tiempoDuracion = float.Parse(arrayPar[2]);
+            float tiempoDuracion = float.Parse(arrayPar[2], CultureInfo.InvariantCulture);
 
             if (isInputsLocked)
             	_player.GetComponent<Player>().enableInputs(false);                

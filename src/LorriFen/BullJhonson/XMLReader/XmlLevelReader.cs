@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
+using System.Globalization;
 
 namespace LorriFen.BullJhonson.XMLReader
 {
@@ -26,7 +27,7 @@ namespace LorriFen.BullJhonson.XMLReader
 			GameConfigData configData = loadConfigData(configElement);
 
             //Info. del LevelDirectory 
-            XmlNodeList levelAddressNodes = xmlDoc_GameData.GetElementsByTagName("LevelDirectory")[0].ChildNodes;
+            XmlNodeList levelAddressNodes = xmlDoc_GameData.GetElementsByTagName("LevelDirectory")[0].SelectNodes("level");
             Dictionary<int, LevelAddressData> levelDirectory = loadLevelsDirectory(levelAddressNodes);
 
 
@@ -164,9 +165,9 @@ namespace LorriFen.BullJhonson.XMLReader
                 // Each of these child elements must exist. A missing one makes [0] null and
                 // throws. size, height and transitionSpeed must be numbers.
                 string targetObjectName = cameraElement.GetElementsByTagName("targetObjectName")[0].InnerText;
-                float size = float.Parse(cameraElement.GetElementsByTagName("size")[0].InnerText);
-                float height = float.Parse(cameraElement.GetElementsByTagName("height")[0].InnerText);
-                float transitionSpeed = float.Parse(cameraElement.GetElementsByTagName("transitionSpeed")[0].InnerText);
+                float size = float.Parse(cameraElement.GetElementsByTagName("size")[0].InnerText, CultureInfo.InvariantCulture);
+                float height = float.Parse(cameraElement.GetElementsByTagName("height")[0].InnerText, CultureInfo.InvariantCulture);
+                float transitionSpeed = float.Parse(cameraElement.GetElementsByTagName("transitionSpeed")[0].InnerText, CultureInfo.InvariantCulture);
                 string parameterList = cameraElement.GetElementsByTagName("parameterList")[0].InnerText;
 
 
@@ -320,7 +321,7 @@ namespace LorriFen.BullJhonson.XMLReader
             // position is written as "x,y". Fewer than two parts throw, and any extra parts are
             // ignored.
             string[] positionStringArray = checkPointElement.GetElementsByTagName("position")[0].InnerText.Split(',');
-            Vector2 position = new Vector2(float.Parse(positionStringArray[0]), float.Parse(positionStringArray[1])); 
+            Vector2 position = new Vector2(float.Parse(positionStringArray[0], CultureInfo.InvariantCulture), float.Parse(positionStringArray[1], CultureInfo.InvariantCulture)); 
 
 
             return new CheckPointData(index, position, sceneIndex);
