@@ -98,7 +98,7 @@ public class InputRulesTests
 	}
 
 	[Fact]
-	public void ControlExecutesAStickComboOnceAndItsCallbackMayStartTheNextReading()
+	public void ControlExecutesAStickComboOnceItsCallbackMayStartTheNextReadingAndACancelStopsTheQuickTime()
 	{
 		Control stick = Pad<Control>();
 		var results = new List<string>();
@@ -113,6 +113,10 @@ public class InputRulesTests
 		stick.init();
 		Play.More(Stick(0.1f, 0.1f, U, R, D, Le, U, D, N, N, N, N, N, Le, R, N), 2);
 		Assert.Equal(new[] { "execute fatality_1", "execute break_wall" }, results);
+		stick.addQuickTime(AnaloguePack.CIRCULAR, 5, n => results.Add("finished"), n => results.Add("quick cancel"), n => results.Add("update"));
+		stick.cancelQuickTime();
+		Play.More(Stick(2.1f, 0.2f, U, Le, D, R, U), 3.5f);
+		Assert.Equal(2, results.Count);
 	}
 
 	[Fact]

@@ -131,6 +131,12 @@ namespace LorriFen.BullJhonson
 		public override void cancelQuickTime()
 		{
 		    resetValues();
+		    // The quick time runs in its own component, which is removed so none of its callbacks
+		    // come after the cancel.
+		    QuickTime result = gameObject.GetComponent<QuickTime>();
+		    if(result!=null){
+		        Destroy(result);
+		    }
 		}
 		
 		public override void addQuickTime(string packName, float duration, System.Action<string> finishedQuickTime, System.Action<string> cancelQuickTime, System.Action<string> updateQuickTime)
