@@ -15,7 +15,7 @@ public class LaunchScreen : MonoBehaviour {
          
         // The AudioSource is added here rather than looked up, so it never has to exist on the
         // object beforehand.
-        _audioSource = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
+        _audioSource = gameObject.AddComponent<AudioSource>();
 
         //Gets AnimationManager
         _animationManager = GetComponent<AnimationManager>();

@@ -64,7 +64,7 @@ public class AnimationManager : MonoBehaviour{
 			_currentAnimation = _listAnimations[name];
 			setTransition( name );
 			_currentAnimation.gameObject.SetActive(true);
-			(_currentAnimation as GAFMovieClip).play();
+			_currentAnimation.play();
 		}
 	}
 	
@@ -91,13 +91,13 @@ public class AnimationManager : MonoBehaviour{
 			_currentAnimation = _listAnimations[name];
 			setTransition( name );
 			_currentAnimation.gameObject.SetActive(true);
-			(_currentAnimation as GAFMovieClip).play();
+			_currentAnimation.play();
 		}
 	}
 	
 	public void stop(){
 		if( _currentAnimation != null){
-			(_currentAnimation as GAFMovieClip).stop();
+			_currentAnimation.stop();
 		}
 	}
 	
@@ -156,7 +156,7 @@ public class AnimationManager : MonoBehaviour{
 			return;
 		}
 		
-		int maxValue = (int)_currentAnimation.getFramesCount();
+		uint maxValue = _currentAnimation.getFramesCount();
 
 		// Fires at most once per play, on the first Update where the frame reaches the transition
 		// frame.

@@ -72,7 +72,7 @@ namespace LorriFen.BullJhonson
         private void getEnemiesPool(LevelData.PoolSize[] poolSize)
         {
             GameObject enemiesPool;
-            enemiesPool = (GameObject)GameObject.Find("Enemies Pool");
+            enemiesPool = GameObject.Find("Enemies Pool");
             if (enemiesPool == null)
             {
                 enemiesPool = (GameObject)Instantiate(Resources.Load("Prefabs/Enemies/Enemies Pool"));
