@@ -36,9 +36,9 @@ namespace LorriFen.BullJhonson
 		private GameObject _rightBound;
 		/// <summary>
 		/// One slot per EnemiesManager.EnemyAppearPoints value, indexed by the enum's integer
-		/// value; the loops below assume exactly four values.
+		/// value.
 		/// </summary>
-		private GameObject[] _enemyAppearPoints = new GameObject[4];
+		private GameObject[] _enemyAppearPoints = new GameObject[(int)EnemiesManager.EnemyAppearPoints.Length];
 		private GameObject _fadeScreen;
 		private Action _onCompletedFade;
 		private Camera _camera;
@@ -130,7 +130,7 @@ namespace LorriFen.BullJhonson
 
 		private void createEnemyAppearPoints()
 		{
-			for (int i = 0; i < 4; i++)
+			for (int i = 0; i < (int)EnemiesManager.EnemyAppearPoints.Length; i++)
 			{
 				// The enum name in lower case only gives the object a readable name; its position
 				// comes from getAppearPointPosition.
@@ -295,7 +295,7 @@ namespace LorriFen.BullJhonson
 		public void resetEnemiesAppearPointPosition()
 		{
 			Log.Armando("<color=purple>resetEnemiesAppearPointPosition()</color>");
-			for (int i = 0; i < 4; i++)
+			for (int i = 0; i < (int)EnemiesManager.EnemyAppearPoints.Length; i++)
 			{
 				this._enemyAppearPoints[i].transform.localPosition = this.getAppearPointPosition((EnemiesManager.EnemyAppearPoints)i);
 			}

@@ -173,10 +173,8 @@ namespace LorriFen.BullJhonson
         public List<GameObject> getActiveEnemies()
         {
             List<GameObject> activeEnemies = new List<GameObject>();
-            // This assumes EnemyType values 0 to 2 are the only pooled types.
-            int enemyTypesLength = 3;
 
-            for (int i = 0; i < enemyTypesLength; i++)
+            for (int i = 0; i < (int)EnemyType.Length; i++)
             {
                 EnemyType enemyType = (EnemyType)i;
 
@@ -200,8 +198,7 @@ namespace LorriFen.BullJhonson
         public void returnAllEnemiesToPool()
         {
             List<GameObject> enemyList;
-            int enemyTypesLength = 3;
-            for (int i = 0; i < enemyTypesLength; i++)
+            for (int i = 0; i < (int)EnemyType.Length; i++)
             {
                 if (!_enemiesPool.ContainsKey((EnemyType)i))
                 {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace LorriFen.BullJhonson.XMLReader
 {
     /// <summary>
-    /// This is the parsed level. enemyPoolSize always has 3 entries, and entry i belongs to
+    /// This is the parsed level. enemyPoolSize has one entry per EnemyType, and entry i belongs to
     /// (EnemyType)i.
     /// </summary>
     public class LevelData
@@ -34,7 +34,7 @@ namespace LorriFen.BullJhonson.XMLReader
             levelName = name;
             index = id;            
             xmlPath = path;
-            enemyPoolSize = new PoolSize[3];
+            enemyPoolSize = new PoolSize[(int)EnemyType.Length];
             listSceneData = lsd;
 
             // poolConfig is written as "clones:deaths" pairs in EnemyType order. For example,
@@ -42,7 +42,7 @@ namespace LorriFen.BullJhonson.XMLReader
             // third are ignored, and a pair without ':' throws.
             string[] poolConfigArray = poolConfig.Split(',');
              
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < (int)EnemyType.Length; i++)
             {
                 if (i < poolConfigArray.Length)
                 {     
