@@ -29,38 +29,38 @@ namespace LorriFen.BullJhonson
 	    /// that QuickTime walks through.
 	    /// </summary>
 	    static void setting(){
-	        _pack1.Add(Directions.UP);
-			_pack1.Add(Directions.LEFT);
-			_pack1.Add(Directions.DOWN);
-			_pack1.Add(Directions.RIGHT);
+	        _circularPack.Add(Directions.UP);
+			_circularPack.Add(Directions.LEFT);
+			_circularPack.Add(Directions.DOWN);
+			_circularPack.Add(Directions.RIGHT);
 			
-			_pack2.Add(Directions.UP);
-			_pack2.Add(Directions.RIGHT);
-			_pack2.Add(Directions.DOWN);
-			_pack2.Add(Directions.LEFT);
-			_pack2.Add(Directions.UP);
-			_pack2.Add(Directions.DOWN);
+			_fatality1Pack.Add(Directions.UP);
+			_fatality1Pack.Add(Directions.RIGHT);
+			_fatality1Pack.Add(Directions.DOWN);
+			_fatality1Pack.Add(Directions.LEFT);
+			_fatality1Pack.Add(Directions.UP);
+			_fatality1Pack.Add(Directions.DOWN);
 			
-			_pack3.Add(Directions.UP);
-			_pack3.Add(Directions.RIGHT);
-			_pack3.Add(Directions.DOWN);
-			_pack3.Add(Directions.UP);
+			_fatality2Pack.Add(Directions.UP);
+			_fatality2Pack.Add(Directions.RIGHT);
+			_fatality2Pack.Add(Directions.DOWN);
+			_fatality2Pack.Add(Directions.UP);
 			
-			_pack4.Add(Directions.UP);
-			_pack4.Add(Directions.RIGHT);
-			_pack4.Add(Directions.DOWN);
-			_pack4.Add(Directions.LEFT);
-			_pack4.Add(Directions.RIGHT);
+			_fatality3Pack.Add(Directions.UP);
+			_fatality3Pack.Add(Directions.RIGHT);
+			_fatality3Pack.Add(Directions.DOWN);
+			_fatality3Pack.Add(Directions.LEFT);
+			_fatality3Pack.Add(Directions.RIGHT);
 			
-			_pack5.Add(Directions.LEFT);
-			_pack5.Add(Directions.RIGHT);
+			_breakWallPack.Add(Directions.LEFT);
+			_breakWallPack.Add(Directions.RIGHT);
 	        
 	        _listPacks = new Dictionary<string, List<string>>();
-			_listPacks.Add(CIRCULAR, _pack1);
-			_listPacks.Add(FATALITY_1, _pack2);
-			_listPacks.Add(FATALITY_2, _pack3);
-			_listPacks.Add(FATALITY_3, _pack4);
-			_listPacks.Add(BREAK_WALL, _pack5);
+			_listPacks.Add(CIRCULAR, _circularPack);
+			_listPacks.Add(FATALITY_1, _fatality1Pack);
+			_listPacks.Add(FATALITY_2, _fatality2Pack);
+			_listPacks.Add(FATALITY_3, _fatality3Pack);
+			_listPacks.Add(BREAK_WALL, _breakWallPack);
 			_initialized = true;
 	    }
 	    
@@ -77,10 +77,10 @@ namespace LorriFen.BullJhonson
 		public const string FATALITY_2 = "fatality_2";
 		public const string FATALITY_3 = "fatality_3";
 		
-		static List<string> _pack1 = new List<string>();
-		static List<string> _pack2 = new List<string>();
-		static List<string> _pack3 = new List<string>();
-		static List<string> _pack4 = new List<string>();
-		static List<string> _pack5 = new List<string>();
+		static List<string> _circularPack = new List<string>();
+		static List<string> _fatality1Pack = new List<string>();
+		static List<string> _fatality2Pack = new List<string>();
+		static List<string> _fatality3Pack = new List<string>();
+		static List<string> _breakWallPack = new List<string>();
 	}
 }

@@ -15,9 +15,9 @@ public class AnimationManager : MonoBehaviour{
 	private bool _isTriggerExecuted = false;
 	private Action<string> _eventCompleted;
 	private GAFMovieClip _currentAnimation;
-	private Dictionary<string,Transition> _listAuxiliar;
+	private Dictionary<string,Transition> _listTransitions;
 	private Dictionary<string,GAFMovieClip> _listAnimations;
-	private Transition _currentAuxiliar;
+	private Transition _currentTransition;
 	private string _currentAnimationName;
 	
 	private bool _canCut = true;
@@ -25,8 +25,8 @@ public class AnimationManager : MonoBehaviour{
 	private void Awake(){	
 		_listAnimations = new Dictionary<string,GAFMovieClip>();
 		// Not recreated, so transitions registered before Awake are kept.
-		if(_listAuxiliar == null){
-			_listAuxiliar = new Dictionary<string,Transition>();
+		if(_listTransitions == null){
+			_listTransitions = new Dictionary<string,Transition>();
 		}
 		
 		foreach (Transform child in transform) 
@@ -57,7 +57,7 @@ public class AnimationManager : MonoBehaviour{
 		}
 		
 		if( _listAnimations.ContainsKey(name)){
-			_currentAuxiliar = null;
+			_currentTransition = null;
 			_isTriggerExecuted = false;
 			stopAll();
 			_currentAnimationName = name;
@@ -83,7 +83,7 @@ public class AnimationManager : MonoBehaviour{
 		}
 		
 		if( _listAnimations.ContainsKey(name) && getName(_currentAnimation) != name ){
-			_currentAuxiliar = null;
+			_currentTransition = null;
 			_isTriggerExecuted = false;
 			_canCut = canCut;
 			stopAll();
@@ -102,11 +102,11 @@ public class AnimationManager : MonoBehaviour{
 	}
 	
 	private void setTransition( string name ){
-		if( _listAuxiliar.ContainsKey(name)){
+		if( _listTransitions.ContainsKey(name)){
 			Log.traceE("AnimationManager.setTransition Execute: " + name);
-			_currentAuxiliar = _listAuxiliar[name];
+			_currentTransition = _listTransitions[name];
 		}else{
-			_currentAuxiliar = null;
+			_currentTransition = null;
 		}
 	}
 	
@@ -126,13 +126,13 @@ public class AnimationManager : MonoBehaviour{
 	/// <summary>
 	/// One transition per source animation; Dictionary.Add throws if that name already has one.
 	/// </summary>
-	public void setTransition(Transition auxiliary){	
-		if(_listAuxiliar == null){
-			_listAuxiliar = new Dictionary<string, Transition>();	
+	public void setTransition(Transition transition){	
+		if(_listTransitions == null){
+			_listTransitions = new Dictionary<string, Transition>();	
 		}
 		
-		if( auxiliary != null){
-			_listAuxiliar.Add( auxiliary.currentAnimationName , auxiliary );
+		if( transition != null){
+			_listTransitions.Add( transition.currentAnimationName , transition );
 		}
 
 	}
@@ -160,9 +160,9 @@ public class AnimationManager : MonoBehaviour{
 
 		// Fires at most once per play, on the first Update where the frame reaches the transition
 		// frame.
-		if(_currentAuxiliar != null && !_isTriggerExecuted && _currentAnimation.currentFrameNumber >= _currentAuxiliar.frames ){
+		if(_currentTransition != null && !_isTriggerExecuted && _currentAnimation.currentFrameNumber >= _currentTransition.frames ){
 			_isTriggerExecuted = true;
-			_currentAuxiliar.eventTrigger( _currentAuxiliar.currentAnimationName , _currentAuxiliar.nextAnimationName );		
+			_currentTransition.eventTrigger( _currentTransition.currentAnimationName , _currentTransition.nextAnimationName );		
 		}
 		
 		// The current clip is dropped and the lock lifted before the callback, so the callback may
@@ -206,7 +206,7 @@ public class AnimationManager : MonoBehaviour{
 	/// Forgets the current clip without stopping it; Update then does nothing until the next play.
 	/// </summary>
 	public void reset(){
-		_currentAuxiliar = null;
+		_currentTransition = null;
 		_currentAnimation = null;
 	}
 }

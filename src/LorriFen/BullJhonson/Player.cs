@@ -881,7 +881,7 @@ namespace LorriFen.BullJhonson
                 if (_counterSpeedUp <= 2.0f)
                     _counterSpeedUp += 1.5f * Time.deltaTime;
 
-                float dxx = _canSpeedUp ? _counterSpeedUp : 10.0f;
+                float speedUpMultiplier = _canSpeedUp ? _counterSpeedUp : 10.0f;
 
                 _movement.applyVelocity(dx, _rigi.velocity.y);
                 _managerState.setState(SPEED_PARAM, Mathf.Abs(_inputX));
@@ -890,7 +890,7 @@ namespace LorriFen.BullJhonson
                 {
                     // Sprinting multiplies the run velocity by that counter and then clamps to
                     // MAX_SPEED_UP, keeping the direction of the current x velocity.
-                    _movement.applyVelocity(dx * dxx, _rigi.velocity.y);
+                    _movement.applyVelocity(dx * speedUpMultiplier, _rigi.velocity.y);
                     if (_movement.isMaxVelocityX(MAX_SPEED_UP))
                     {
                         _movement.applyVelocity(Mathf.Sign(_rigi.velocity.x) * MAX_SPEED_UP, _rigi.velocity.y);
