@@ -71,8 +71,7 @@ namespace LorriFen.BullJhonson.XMLReader
             xmlDoc_LevelData.LoadXml(xmlFile.text);
 
             //Info. del Level principal
-            XmlNode level = xmlDoc_LevelData.GetElementsByTagName("Level")[0];                      
-            XmlElement levelElement = (XmlElement)level;
+            XmlElement levelElement = (XmlElement)xmlDoc_LevelData.GetElementsByTagName("Level")[0];
 
             string name = levelElement.GetAttribute("name");
             int index = int.Parse(levelElement.GetAttribute("index"));
@@ -194,11 +193,8 @@ namespace LorriFen.BullJhonson.XMLReader
                 startParameter = waveElement.GetAttribute("startParameter");
 
 
-                // This empty list is replaced on line 538 straight away.
-                List<EnemyAppearData> enemiesAppearDataList = new List<EnemyAppearData>();
-
                 XmlNodeList enemiesAppearNodes = waveElement.GetElementsByTagName("enemy");                
-                enemiesAppearDataList = loadEnemiesAppearData(enemiesAppearNodes);
+                List<EnemyAppearData> enemiesAppearDataList = loadEnemiesAppearData(enemiesAppearNodes);
                                 
                 wavesDataList.Add(new EnemyWaveData(index, startCondition, startParameter, enemiesAppearDataList));                            
                  
