@@ -759,9 +759,8 @@ namespace LorriFen.BullJhonson
             commands.Add("fatality_2");
             commands.Add("fatality_3");
 
-            // The analogue manager is given three seconds? No: it reads the stick for a fatality
-            // gesture with a 2.0 value; a match calls executeCombo, and a failure calls
-            // cancelCombo, which releases the enemy.
+            // The fatality gesture is read with a 2.0 s limit; a match calls executeCombo, and a
+            // failure calls cancelCombo, which releases the enemy.
             _analogueManager.setting(commands, executeCombo, cancelCombo);
             _analogueManager.readAxis(2.0f);
         }

@@ -74,7 +74,7 @@ namespace LorriFen.BullJhonson
 
         /// <summary>
         /// Each tip prefab is instantiated under the container and left inactive. It must have a
-        /// RectTransform, or line 169 throws. A scene index that is already present makes Add
+        /// RectTransform, or SetParent throws. A scene index that is already present makes Add
         /// throw.
         /// </summary>
         private void loadTutorialTipAnimations(int sceneIndex, List<TutorialTipData> tutorialTipList, Transform container)
